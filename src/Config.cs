@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace DesktopClear
 {
     /// <summary>
-    /// Holds options read from DesktopClear.ini beside the executable; every field keeps its
-    /// default when the file is missing or a line fails to parse.
+    /// Holds options read from DesktopClear.ini beside the executable, which is first written with
+    /// the defaults when missing; every field keeps its default when a line fails to parse.
     /// </summary>
     internal class Config
     {
@@ -25,8 +25,7 @@ namespace DesktopClear
             this.path = System.IO.Path.Combine(dir, "DesktopClear.ini");
 
 
-            // On first run the file is written with defaults and the defaults are kept, so nothing
-            // is read back.
+            // On first run the file is written with defaults and then read back like any other.
             if (! System.IO.File.Exists(this.path))
             {
                 List<string> lines = new List<string>();
@@ -41,8 +40,6 @@ namespace DesktopClear
                 // WriteFile appends, so this only yields a fresh file because the file did not
                 // exist.
                 Util.WriteFile(this.path, lines);
-
-                return;
             }
 
 
