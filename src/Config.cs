@@ -106,7 +106,7 @@ namespace DesktopClear
         /// </summary>
         internal void SaveConfig()
         {
-            var str = exculdeds.Replace("\r\n", ",");
+            var str = exculdeds.Replace(Environment.NewLine, ",");
 
             List<string> lines = new List<string>();
             lines.Add("oldDayCnt=" + oldDayCnt);
