@@ -8,9 +8,9 @@ namespace DesktopClear.Tests
 {
     /// <summary>
     /// A copy of the built program in a temp folder, started with HOME pointed at a temp folder
-    /// holding Desktop.
+    /// holding Desktop, deleted with its contents when disposed.
     /// </summary>
-    internal class Sandbox
+    internal class Sandbox : IDisposable
     {
         internal readonly string Root = Directory.CreateTempSubdirectory("dc").FullName;
         internal string Prog => Path.Combine(Root, "prog");
@@ -69,6 +69,8 @@ namespace DesktopClear.Tests
             return (p.ExitCode, output + error.Result);
         }
 
+        public void Dispose() => Directory.Delete(Root, true);
+
         internal string[] Left(string dir) =>
             Directory.GetFileSystemEntries(dir).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal).ToArray();
     }
@@ -78,7 +80,7 @@ namespace DesktopClear.Tests
         [Fact]
         public void Job1_FirstRunWritesDefaultsAndClearsOldEntries()
         {
-            var s = new Sandbox();
+            using var s = new Sandbox();
             s.Make("home/Desktop/oldDir/sub/f.txt");
             s.Make("home/Desktop/oldDir/");
             s.Make("home/Desktop/old.txt");
@@ -101,7 +103,7 @@ namespace DesktopClear.Tests
         [Fact]
         public void Job2_ChosenFoldersGoUnderToDir()
         {
-            var s = new Sandbox();
+            using var s = new Sandbox();
             var a = Path.GetDirectoryName(s.Make("A/a.txt"));
             var b = Path.GetDirectoryName(s.Make("B/b.txt"));
             s.Make("home/Desktop/d.txt");
@@ -117,7 +119,7 @@ namespace DesktopClear.Tests
         [Fact]
         public void Job3_OneFolderADayOrOneARun()
         {
-            var s = new Sandbox();
+            using var s = new Sandbox();
             s.Make("home/Desktop/first.txt");
             s.Start("isDay=true");
             s.Make("home/Desktop/second.txt");
@@ -134,7 +136,7 @@ namespace DesktopClear.Tests
         [Fact]
         public void Job4_RulesOfWhatMoves()
         {
-            var s = new Sandbox();
+            using var s = new Sandbox();
             s.Make("home/Desktop/new.txt", DateTime.Now);
             s.Make("home/Desktop/a.bak.txt");
             s.Make("home/Desktop/b~");
@@ -149,7 +151,7 @@ namespace DesktopClear.Tests
         [Fact]
         public void Rule_CutoffIsMidnightAtTheStartOfDayTodayMinusOldDayCntPlusOne()
         {
-            var s = new Sandbox();
+            using var s = new Sandbox();
             var cutoff = DateTime.Today.AddDays(-2);
             s.Make("home/Desktop/atCutoff/", cutoff);
             s.Make("home/Desktop/before.txt", cutoff.AddSeconds(-1));
@@ -163,7 +165,7 @@ namespace DesktopClear.Tests
         [Fact]
         public void Job5_MoveLogIsAppendedToYearAndMonthLists()
         {
-            var s = new Sandbox();
+            using var s = new Sandbox();
             s.Make("home/Desktop/d/");
             s.Make("home/Desktop/f.txt");
             var monthList = Path.Combine(Directory.CreateDirectory(Sandbox.Month(s.Prog)).FullName, "list.txt");
@@ -183,7 +185,7 @@ namespace DesktopClear.Tests
         [Fact]
         public void Job6_NameAlreadyInDestinationStaysAndTheRestMove()
         {
-            var s = new Sandbox();
+            using var s = new Sandbox();
             var a = Path.GetDirectoryName(s.Make("A/same.txt"));
             s.Make("A/other.txt");
             var b = Path.GetDirectoryName(s.Make("B/same.txt"));
@@ -200,7 +202,7 @@ namespace DesktopClear.Tests
         [Fact]
         public void Job6_NonNumericOldDayCntStopsBeforeAnythingMoves()
         {
-            var s = new Sandbox();
+            using var s = new Sandbox();
             s.Make("home/Desktop/old.txt");
 
             var (code, output) = s.Start("oldDayCnt=seven");
