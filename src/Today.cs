@@ -13,7 +13,7 @@ namespace DesktopClear
         /// </summary>
         internal Today()
         {
-            this.now = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
+            this.now = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         }
         internal string Month()
         {

@@ -16,6 +16,7 @@ namespace DesktopClear.Tests
         internal string Prog => Path.Combine(Root, "prog");
         internal string Desktop => Path.Combine(Root, "home", "Desktop");
         internal string Ini => Path.Combine(Prog, "DesktopClear.ini");
+        internal string Lang = "C.UTF-8";
         internal static string Month(string under) =>
             Path.Combine(under, DateTime.Now.ToString("yyyy"), DateTime.Now.ToString("MM"));
         internal static string Day(string under) => Path.Combine(Month(under), DateTime.Now.ToString("dd"));
@@ -62,6 +63,7 @@ namespace DesktopClear.Tests
             psi.ArgumentList.Add(Path.Combine(Prog, "DesktopClear.dll"));
             psi.Environment["HOME"] = Path.Combine(Root, "home");
             psi.Environment.Remove("XDG_CONFIG_HOME");
+            psi.Environment["LC_ALL"] = Lang;
             using var p = Process.Start(psi);
             var error = p.StandardError.ReadToEndAsync();
             var output = p.StandardOutput.ReadToEnd();
@@ -127,6 +129,7 @@ namespace DesktopClear.Tests
             s.Start("isDay=true");
             Assert.Equal(new[] { "second.txt" }, s.Left(s.Desktop));
 
+            s.Lang = "bs_BA.UTF-8";
             s.Start("isDay=false");
             var run = Directory.GetDirectories(Sandbox.Month(s.Prog)).Single(d => d != Sandbox.Day(s.Prog));
             Assert.Matches("^" + DateTime.Now.ToString("dd") + @"\d{6}$", Path.GetFileName(run));
