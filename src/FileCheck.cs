@@ -24,7 +24,7 @@ namespace DesktopClear
 
             if (config.exculded.Length > 0)
             {
-                this.exculdeds = config.exculded.Split(",".ToCharArray());
+                this.exculdeds = config.exculded.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
             }
         }
 

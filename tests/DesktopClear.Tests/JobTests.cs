@@ -145,7 +145,7 @@ namespace DesktopClear.Tests
             s.Make("home/Desktop/b~");
             s.Make("home/Desktop/.hidden");
 
-            s.Start("oldDayCnt=0", "exculded=.bak,~");
+            s.Start("oldDayCnt=0", "exculded=.bak,,~,");
 
             Assert.Equal(new[] { "new.txt" }, s.Left(Sandbox.Day(s.Prog)));
             Assert.Equal(new[] { ".hidden", "a.bak.txt", "b~" }, s.Left(s.Desktop));
