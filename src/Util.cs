@@ -63,10 +63,15 @@ namespace DesktopClear
         }
 
         /// <summary>
-        /// The source is deleted recursively only after Copy returns without throwing.
+        /// The source is deleted recursively only after Copy returns without throwing; a folder
+        /// already at the destination is not merged into, and the source stays.
         /// </summary>
         internal static void Move(string fullPath, string v)
         {
+            if (System.IO.Directory.Exists(v))
+            {
+                throw new System.IO.IOException("The directory '" + v + "' already exists.");
+            }
             Copy(fullPath, v);
             System.IO.Directory.Delete(fullPath, true);
         }

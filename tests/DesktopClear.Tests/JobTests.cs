@@ -192,13 +192,19 @@ namespace DesktopClear.Tests
             var a = Path.GetDirectoryName(s.Make("A/same.txt"));
             s.Make("A/other.txt");
             var b = Path.GetDirectoryName(s.Make("B/same.txt"));
+            s.Make("A/sameDir/f.txt");
+            s.Make("A/sameDir/");
+            s.Make("B/sameDir/f.txt");
+            s.Make("B/sameDir/");
 
             var (code, output) = s.Start("isDesktop=false", "dirs=" + a + "," + b);
 
             Assert.Equal(0, code);
-            Assert.Equal(new[] { "other.txt", "same.txt" }, s.Left(Sandbox.Day(s.Prog)));
-            Assert.Equal(new[] { "same.txt" }, s.Left(b));
+            Assert.Equal(new[] { "other.txt", "same.txt", "sameDir" }, s.Left(Sandbox.Day(s.Prog)));
+            Assert.Equal(new[] { "same.txt", "sameDir" }, s.Left(b));
+            Assert.Equal("A/sameDir/f.txt", File.ReadAllText(Path.Combine(Sandbox.Day(s.Prog), "sameDir", "f.txt")));
             Assert.Contains("same.txt ", output);
+            Assert.Contains("sameDir ", output);
             Assert.Contains("終了", output);
         }
 
