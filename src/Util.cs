@@ -66,13 +66,13 @@ namespace DesktopClear
         /// The source is deleted recursively only after Copy returns without throwing; a folder
         /// already at the destination is not merged into, and the source stays.
         /// </summary>
-        internal static void Move(string fullPath, string v)
+        internal static void Move(string fullPath, string destDirName)
         {
-            if (System.IO.Directory.Exists(v))
+            if (System.IO.Directory.Exists(destDirName))
             {
-                throw new System.IO.IOException("The directory '" + v + "' already exists.");
+                throw new System.IO.IOException("The directory '" + destDirName + "' already exists.");
             }
-            Copy(fullPath, v);
+            Copy(fullPath, destDirName);
             System.IO.Directory.Delete(fullPath, true);
         }
         public static void Copy(string sourceDirName, string destDirName)
