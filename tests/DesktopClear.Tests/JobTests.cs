@@ -80,7 +80,7 @@ namespace DesktopClear.Tests
     public class JobTests
     {
         [Fact]
-        public void Job1_FirstRunWritesDefaultsAndClearsOldEntries()
+        public void FirstRunWritesDefaultsAndClearsOldEntries()
         {
             using var s = new Sandbox();
             s.Make("home/Desktop/oldDir/sub/f.txt");
@@ -103,7 +103,7 @@ namespace DesktopClear.Tests
         }
 
         [Fact]
-        public void Job2_ChosenFoldersGoUnderToDir()
+        public void ChosenFoldersGoUnderToDir()
         {
             using var s = new Sandbox();
             var a = Path.GetDirectoryName(s.Make("A/a.txt"));
@@ -119,7 +119,7 @@ namespace DesktopClear.Tests
         }
 
         [Fact]
-        public void Job3_OneFolderADayOrOneARun()
+        public void OneFolderADayOrOneARun()
         {
             using var s = new Sandbox();
             s.Make("home/Desktop/first.txt");
@@ -137,7 +137,7 @@ namespace DesktopClear.Tests
         }
 
         [Fact]
-        public void Job4_RulesOfWhatMoves()
+        public void RulesOfWhatMoves()
         {
             using var s = new Sandbox();
             s.Make("home/Desktop/new.txt", DateTime.Now);
@@ -152,7 +152,7 @@ namespace DesktopClear.Tests
         }
 
         [Fact]
-        public void Rule_CutoffIsMidnightAtTheStartOfDayTodayMinusOldDayCntPlusOne()
+        public void CutoffIsMidnightAtTheStartOfDayTodayMinusOldDayCntPlusOne()
         {
             using var s = new Sandbox();
             var cutoff = DateTime.Today.AddDays(-2);
@@ -166,7 +166,7 @@ namespace DesktopClear.Tests
         }
 
         [Fact]
-        public void Job5_MoveLogIsAppendedToYearAndMonthLists()
+        public void MoveLogIsAppendedToYearAndMonthLists()
         {
             using var s = new Sandbox();
             s.Make("home/Desktop/d/");
@@ -186,7 +186,7 @@ namespace DesktopClear.Tests
         }
 
         [Fact]
-        public void Job6_NameAlreadyInDestinationStaysAndTheRestMove()
+        public void NameAlreadyInDestinationStaysAndTheRestMove()
         {
             using var s = new Sandbox();
             var a = Path.GetDirectoryName(s.Make("A/same.txt"));
@@ -209,7 +209,7 @@ namespace DesktopClear.Tests
         }
 
         [Fact]
-        public void Job6_NonNumericOldDayCntStopsBeforeAnythingMoves()
+        public void NonNumericOldDayCntStopsBeforeAnythingMoves()
         {
             using var s = new Sandbox();
             s.Make("home/Desktop/old.txt");
@@ -224,7 +224,7 @@ namespace DesktopClear.Tests
 
         /// <summary>Config reads DesktopClear.ini beside DesktopClear.dll, here the test's own build folder.</summary>
         [Fact]
-        public void Job7_SavedSettingsReadBackTheSame()
+        public void SavedSettingsReadBackTheSame()
         {
             var ini = Path.Combine(AppContext.BaseDirectory, "DesktopClear.ini");
             File.WriteAllLines(ini, new[] { "oldDayCnt=3", "isDay=false", "isDesktop=false", "isToDir=false",
